@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using System.ServiceModel;
 using System.Runtime.InteropServices;
 using KactusServer;
-using KGnUsdacBD;
 using Xunit;
 
 namespace KGnUsdacBD.Tests

@@ -5,21 +5,13 @@ namespace KactusDiscovery
     //Canal WCF hacia el servidor de aplicaciones Kactus: net.tcp://<servidor>:<puerto>/<nombre del contrato>
     public class ServiceWrapper<T>
     {
-        private ChannelFactory<T> factory;
+        public T Channel { get; private set; }
 
         public ServiceWrapper(string servidor, string puerto)
         {
             var binding = new NetTcpBinding(SecurityMode.None);
             var address = new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + typeof(T).Name);
-            this.factory = new ChannelFactory<T>(binding, address);
-        }
-
-        public T Channel
-        {
-            get
-            {
-                return this.factory.CreateChannel();
-            }
+            this.Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }
     }
 }
