@@ -46,6 +46,9 @@ namespace KGnUsdacBD.Tests
             Assert.Equal("Falta la clave", error);
             Assert.Equal(0, this.kgn.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out error));
             Assert.Equal(new object[] { "ana" }, dataOut);
+            this.host.Close();
+            Assert.Equal(1, this.kgn.ProgramLogin(new object[] { "ana", "clave" }, out dataOut, out error));
+            Assert.NotEmpty(error);
         }
 
         [Fact]

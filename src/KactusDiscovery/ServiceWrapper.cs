@@ -9,7 +9,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string servidor, string puerto)
         {
-            var binding = new NetTcpBinding(SecurityMode.None);
+            var binding = new NetTcpBinding(SecurityMode.Transport);
             var address = new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + typeof(T).Name);
             this.Channel = new ChannelFactory<T>(binding, address).CreateChannel();
         }

@@ -1,5 +1,5 @@
 //Stand-in for the Kactus application server, which can't be had here: it hosts IKGnUsdacWCF on
-//net.tcp://localhost:<port>/IKGnUsdacWCF (NetTcpBinding without security), one instance per session.
+//net.tcp://localhost:<port>/IKGnUsdacWCF (NetTcpBinding with transport security, as the client), one instance per session.
 //IncludeExceptionDetailInFaults lets Mono carry a FaultException's message to the client.
 //Every answer is computed from the call's arguments and what earlier calls left:
 // - ProgramLogin([user, password]): 1 and pStError when either is empty; else 0, pDataOUT = [user], and the session is logged in.
@@ -35,7 +35,7 @@ namespace KactusServer
         public static ServiceHost Iniciar(int puerto)
         {
             var host = new ServiceHost(typeof(KGnUsdacWCF));
-            host.AddServiceEndpoint(typeof(IKGnUsdacWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/" + typeof(IKGnUsdacWCF).Name);
+            host.AddServiceEndpoint(typeof(IKGnUsdacWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/" + typeof(IKGnUsdacWCF).Name);
             host.Open();
             return host;
         }
