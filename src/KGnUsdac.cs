@@ -23,7 +23,7 @@ namespace KGnUsdacBD
 
         private void InicializaServer()
         {
-            Set_Appserver(this.g_valueA, this.g_valueB);
+            Set_Appserver(this.g_servidor, this.g_puerto);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -34,13 +34,13 @@ namespace KGnUsdacBD
         {
             
         }
-        private string g_valueA;
-        private string g_valueB;
-        public void Set_Appserver(string valueA, string valueB)
+        private string g_servidor;
+        private string g_puerto;
+        public void Set_Appserver(string servidor, string puerto)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            this.com = new ServiceWrapper<ServiceReference.IKGnUsdacWCF>(valueA, valueB).Channel;
+            this.g_servidor = servidor;
+            this.g_puerto = puerto;
+            this.com = new ServiceWrapper<ServiceReference.IKGnUsdacWCF>(servidor, puerto).Channel;
         }
 
         private void OnChannelFaulted(object sender,EventArgs e)
