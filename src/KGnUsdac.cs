@@ -79,20 +79,20 @@ namespace KGnUsdacBD
         {
             if (CommandText == null) CommandText = "";
             if (Params == System.DBNull.Value) Params = "";
-            object[] obj;
+            object[] parametros;
             if (Params is object[] &&  !(Params is DBNull))
             {
-                obj = (object[])Params;
+                parametros = (object[])Params;
             }
             else
             {
-                obj = new object[1];
-                obj[0] = Params;
+                parametros = new object[1];
+                parametros[0] = Params;
             }
 
             try
             {
-                var result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
+                var result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parametros, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -103,14 +103,14 @@ namespace KGnUsdacBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                var result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
+                var result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parametros, ref OwnerData);
                 Params = "";
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                var result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref obj, ref OwnerData);
+                var result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parametros, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -121,20 +121,20 @@ namespace KGnUsdacBD
         }
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] obj;
+            object[] datos;
             
             if (!(Data is DBNull))
             {
-                obj = (object[])Data;
+                datos = (object[])Data;
             }
             else
             {
-                obj = new object[1];
-                obj[0] = "";
+                datos = new object[1];
+                datos[0] = "";
             }
             try
             {
-                return this.com.AS_DataRequest(ProviderName, obj);
+                return this.com.AS_DataRequest(ProviderName, datos);
 
             }
             catch (FaultException ex)
@@ -144,7 +144,7 @@ namespace KGnUsdacBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return this.com.AS_DataRequest(ProviderName, obj);
+                return this.com.AS_DataRequest(ProviderName, datos);
             }
             catch (TimeoutException ex)
             {
@@ -256,10 +256,9 @@ namespace KGnUsdacBD
             try
             {
                 this.g_data_in = p_data_in;
-                var obj = (object[])p_data_in;
-                object[] obj2;
-                var result= this.com.ProgramLogin(obj, out obj2, out p_txtError);
-                p_data_out = obj2;
+                object[] datosSalida;
+                var result= this.com.ProgramLogin((object[])p_data_in, out datosSalida, out p_txtError);
+                p_data_out = datosSalida;
                 return result;
             }
             catch (FaultException ex)
@@ -286,22 +285,22 @@ namespace KGnUsdacBD
         }
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] obj;
+            object[] datosEntrada;
             if (pDataIN is DBNull)
             {
-                obj = new object[1];
-                obj[0] = "";
+                datosEntrada = new object[1];
+                datosEntrada[0] = "";
             }
             else
             {
-                obj = (object[])pDataIN;
+                datosEntrada = (object[])pDataIN;
             }
             
             try
             {
-                object[] obj2;
-                var result = this.com.Generic(obj, out obj2);
-                pDataOUT = obj2;
+                object[] datosSalida;
+                var result = this.com.Generic(datosEntrada, out datosSalida);
+                pDataOUT = datosSalida;
                 return result;
             }
             catch (FaultException ex)
@@ -372,10 +371,9 @@ namespace KGnUsdacBD
 
             try
             {
-                var obj = (object[])pArrPrograma;
-                object[] obj2;
-                this.com.BuscarPathProgramaArreglo(obj, pStParams, pStTipUsua, pStCodUsua, out obj2);
-                pDataOUT = obj2;
+                object[] datosSalida;
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out datosSalida);
+                pDataOUT = datosSalida;
             }
             catch (FaultException ex)
             {
@@ -398,9 +396,7 @@ namespace KGnUsdacBD
         {
             try
             {
-                var obj = (object[])pDataIN;
-                var result = this.com.GenerarRMT(obj);
-                return result;
+                return this.com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -423,8 +419,7 @@ namespace KGnUsdacBD
         {
             try
             {
-                var obj = (object[])pDataIN;
-                this.com.AsignaEmpresa(obj);
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -447,10 +442,9 @@ namespace KGnUsdacBD
         {
             try
             {
-                var obj = (object[])pDataIN;
-                object[] obj2;
-                var result = this.com.EjecutarSQL(obj, out obj2, out pStError);
-                pDataOUT = obj2;
+                object[] datosSalida;
+                var result = this.com.EjecutarSQL((object[])pDataIN, out datosSalida, out pStError);
+                pDataOUT = datosSalida;
                 return result;
             }
             catch (FaultException ex)
@@ -460,19 +454,17 @@ namespace KGnUsdacBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                var obj = (object[])pDataIN;
-                object[] obj2;
-                var result = this.com.EjecutarSQL(obj, out obj2, out pStError);
-                pDataOUT = obj2;
+                object[] datosSalida;
+                var result = this.com.EjecutarSQL((object[])pDataIN, out datosSalida, out pStError);
+                pDataOUT = datosSalida;
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                var obj = (object[])pDataIN;
-                object[] obj2;
-                var result = this.com.EjecutarSQL(obj, out obj2, out pStError);
-                pDataOUT = obj2;
+                object[] datosSalida;
+                var result = this.com.EjecutarSQL((object[])pDataIN, out datosSalida, out pStError);
+                pDataOUT = datosSalida;
                 return result;
             }
             catch (Exception ex)
