@@ -80,7 +80,7 @@ namespace KGnUsdacBD
             if (CommandText == null) CommandText = "";
             if (Params == System.DBNull.Value) Params = "";
             object[] parametros;
-            if (Params is object[] &&  !(Params is DBNull))
+            if (Params is object[])
             {
                 parametros = (object[])Params;
             }
